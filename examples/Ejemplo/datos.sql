@@ -1,0 +1,17 @@
+-- Datos del ejemplo para el sustituto de SQL Server (stubs/SqlServer)
+INSERT INTO marca VALUES (1, 'GENFAR'), (2, 'BAYER');
+INSERT INTO tipo_producto VALUES (1, 'MEDICINA'), (2, 'CUIDADO PERSONAL');
+INSERT INTO producto VALUES
+(1, 1, 1, 1, 'P001', '7861000100011', 'PARACETAMOL 500MG', 'ANALGESICOS', 0, 0, 4.50, NULL),
+(2, 1, 1, 2, 'P002', '7861000100028', 'ASPIRINA 100MG', 'ANALGESICOS', 1, 0, 3.20, 'PMP 2X1');
+INSERT INTO producto_unidad VALUES (10, 1, 1, 'CAJA', 'CAJA X 20'), (20, 2, 1, 'CAJA', 'CAJA X 30');
+INSERT INTO precio VALUES (10, 0, 5.00, 10, 3.00), (20, 0, 4.00, 0, 2.50);
+INSERT INTO bodega VALUES (1, 1, 1, 'BODEGA CENTRO', 'AV. AMAZONAS'), (2, 1, 1, 'FARMACIA NORTE', 'AV. 6 DE DICIEMBRE');
+INSERT INTO inventario VALUES (100, 10, 1, 40, 2, 'B1', 'P3'), (101, 20, 2, 15, 0, NULL, NULL);
+INSERT INTO tercero VALUES (1, '1790000000001', 'DISTRIBUIDORA ANDINA', 0), (2, '1700000002', 'ANA TORRES', 1), (3, '1700000003', 'LUIS PAEZ', 1);
+INSERT INTO pedido VALUES (1, 1, 1, 1, '2026-12-01', 100, 0, 0, 0, 15, 115, 1, 'C', 'admin', NULL);
+INSERT INTO detalle_pedido VALUES (1, 1, 1, 10, 20, 5.00, 15, 15, 0, 0, 100, 115, 100, 0);
+INSERT INTO escala VALUES (1, 1, 1, 9, 0, 0), (2, 1, 10, 99, 5, 1);
+INSERT INTO promocion_pmp VALUES (7, 1, 1);
+INSERT INTO transferencia VALUES (1, 1, 10, 'L-01', '2026-01-10', '2028-01-10', 5, 3.00, 5.00, 40, 1, 1, 1, NULL, 'admin', '2026-12-02 10:00:00', NULL, NULL, NULL);
+INSERT INTO documento VALUES (1, 1, 2, '2026-12-01 09:30:00', 25.50), (2, 1, 3, '2026-12-01 16:00:00', 10), (3, 1, 2, '2026-12-03 11:00:00', 8.25);
