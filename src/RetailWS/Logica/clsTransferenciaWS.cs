@@ -120,7 +120,7 @@ namespace RetailWSLogica
         /// <returns>Una lista de transferencias de todas las transferencias del periodo/PDV.</returns>
         public static List<clsTransferenciaWS> funSelectTransfTodas(int intIDOrigen, int intEmpID, string strSentencia, DateTime datFechaInicio, DateTime datFechaFin)
         {
-            List<clsTransferenciaWS> lstAjustes = new List<clsTransferenciaWS>();
+            List<clsTransferenciaWS> lstTransferencias = new List<clsTransferenciaWS>();
 
             SqlParameter[] spaParams = new SqlParameter[5];
 
@@ -136,11 +136,11 @@ namespace RetailWSLogica
                 while (sdrReader.Read())
                 {
                     clsTransferenciaWS ent = funMake(sdrReader);
-                    lstAjustes.Add(ent);
+                    lstTransferencias.Add(ent);
                 }
             }
 
-            return lstAjustes;
+            return lstTransferencias;
         }
 
         /// <summary>

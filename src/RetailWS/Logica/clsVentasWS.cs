@@ -44,7 +44,7 @@ namespace RetailWSLogica
 
         public static List<clsVentasWS> funSelectVendedores()
         {
-            List<clsVentasWS> lstVentas = new List<clsVentasWS>();
+            List<clsVentasWS> lstVendedores = new List<clsVentasWS>();
             SqlParameter[] spaParams = new SqlParameter[1];
 
             int intIndex = -1;
@@ -54,7 +54,7 @@ namespace RetailWSLogica
             {
                 while (sdrReader.Read())
                 {
-                    lstVentas.Add(new clsVentasWS()
+                    lstVendedores.Add(new clsVentasWS()
                     {
                         TER_ID = Convert.ToInt32(sdrReader["TER_ID"]),
                         TER_RAZONSOCIAL = Convert.ToString(sdrReader["TER_RAZONSOCIAL"])
@@ -62,7 +62,7 @@ namespace RetailWSLogica
                 }
             }
 
-            return lstVentas;
+            return lstVendedores;
         }
 
         private static clsVentasWS funMake(SqlDataReader sdrReader)
