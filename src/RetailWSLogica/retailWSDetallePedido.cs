@@ -83,7 +83,7 @@ namespace RetailWSLogica
 
         #endregion
 
-        #region Constructuctor
+        #region Constructores
 
         public clsDetallePedidoWS()
         {

@@ -78,7 +78,7 @@ namespace RetailWSLogica
 
         #endregion
 
-        #region Constructuctor
+        #region Constructores
 
         public clsProductosWS()
         {
