@@ -1,4 +1,4 @@
-// Ejemplo: llama a algunos trabajos de RetailWSLogica contra el sustituto de SQL Server (ver README)
+// Ejemplo: llama a algunas funciones de RetailWSLogica contra el sustituto de SQL Server (ver README)
 using RetailWSLogica;
 using System;
 

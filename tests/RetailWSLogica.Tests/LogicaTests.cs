@@ -30,11 +30,11 @@ namespace RetailWSLogica.Tests
         }
     }
 
-    public class TrabajosTests : IClassFixture<ServidorFixture>
+    public class LogicaTests : IClassFixture<ServidorFixture>
     {
-        public TrabajosTests(ServidorFixture fixture) { }
+        public LogicaTests(ServidorFixture fixture) { }
 
-        #region Trabajos
+        #region Funciones
 
         [Fact]
         public void funSelectPorParametro_PorCodigoYPorDescripcion()
